@@ -107,7 +107,7 @@ namespace ModelViewer
         private Dictionary<int, HashSet<int>> neighbourPointTable = new Dictionary<int, HashSet<int>>();
 
         private XElement modelMetadata = new XElement("block", new XAttribute("type", "metadata"));
-        private XElement modelTrajectory = new XElement("block", new XAttribute("type", "metadata"));
+        private XElement modelTrajectory = new XElement("block", new XAttribute("type", "trajectory"));
 
         /* datové vrstvy */
         private ushort[] modelReflectivity = new ushort[0];
