@@ -11,13 +11,11 @@ namespace Microsoft.Xna.Framework
 {
     public class GameTime
     {
-        public GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+        internal GameTime(TimeSpan elapsedGameTime)
         {
-            TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
         }
 
-        public TimeSpan TotalGameTime { get; private set; }
         public TimeSpan ElapsedGameTime { get; private set; }
     }
 
@@ -87,7 +85,7 @@ namespace Microsoft.Xna.Framework
                     try
                     {
                         TimeSpan now = clock.Elapsed;
-                        GameTime gameTime = new GameTime(now, now - last);
+                        GameTime gameTime = new GameTime(now - last);
                         last = now;
                         Update(gameTime);
                         Draw(gameTime);

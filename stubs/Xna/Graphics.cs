@@ -53,27 +53,19 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
+    //a device that renders nothing has no use for the vertex layout
     public struct VertexElement
     {
         public VertexElement(int offset, VertexElementFormat elementFormat, VertexElementUsage elementUsage, int usageIndex)
         {
-            Offset = offset; VertexElementFormat = elementFormat; VertexElementUsage = elementUsage; UsageIndex = usageIndex;
         }
-
-        public int Offset { get; private set; }
-        public VertexElementFormat VertexElementFormat { get; private set; }
-        public VertexElementUsage VertexElementUsage { get; private set; }
-        public int UsageIndex { get; private set; }
     }
 
     public class VertexDeclaration
     {
         public VertexDeclaration(params VertexElement[] elements)
         {
-            Elements = elements;
         }
-
-        public VertexElement[] Elements { get; private set; }
     }
 
     public struct VertexPositionColor
@@ -109,11 +101,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public VertexBuffer(GraphicsDevice graphicsDevice, VertexDeclaration vertexDeclaration, int vertexCount, BufferUsage usage)
         {
-            VertexDeclaration = vertexDeclaration;
             VertexCount = vertexCount;
         }
 
-        public VertexDeclaration VertexDeclaration { get; private set; }
         public int VertexCount { get; private set; }
 
         public void SetData<T>(T[] data) where T : struct
@@ -202,10 +192,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public SpriteBatch(GraphicsDevice graphicsDevice)
         {
-            GraphicsDevice = graphicsDevice;
         }
-
-        public GraphicsDevice GraphicsDevice { get; private set; }
     }
 
     public class SpriteFont
@@ -215,13 +202,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public class EffectParameter
     {
         private object value;
-
-        internal EffectParameter(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
 
         public void SetValue(Matrix value) { this.value = value; }
         public void SetValue(Vector3 value) { this.value = value; }
@@ -236,13 +216,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectPass
     {
-        internal EffectPass(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
-
         public void Apply()
         {
         }
@@ -250,12 +223,11 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectTechnique
     {
-        internal EffectTechnique(string name, List<EffectPass> passes)
+        internal EffectTechnique(List<EffectPass> passes)
         {
-            Name = name; Passes = passes;
+            Passes = passes;
         }
 
-        public string Name { get; private set; }
         public List<EffectPass> Passes { get; private set; }
     }
 
@@ -270,14 +242,14 @@ namespace Microsoft.Xna.Framework.Graphics
         internal Effect(string source)
         {
             foreach (Match p in Regex.Matches(source, @"^(?:uniform\s+)?(?:float[1-4]?(?:x[1-4])?|bool|int)\s+(\w+)\s*;", RegexOptions.Multiline))
-                parameters[p.Groups[1].Value] = new EffectParameter(p.Groups[1].Value);
+                parameters[p.Groups[1].Value] = new EffectParameter();
             string[] techniqueParts = Regex.Split(source, @"\btechnique\s+");
             for (int i = 1; i < techniqueParts.Length; i++)
             {
                 string name = Regex.Match(techniqueParts[i], @"^\w+").Value;
                 List<EffectPass> passes = new List<EffectPass>();
-                foreach (Match pass in Regex.Matches(techniqueParts[i], @"\bpass\s+(\w+)")) passes.Add(new EffectPass(pass.Groups[1].Value));
-                techniques[name] = new EffectTechnique(name, passes);
+                foreach (Match pass in Regex.Matches(techniqueParts[i], @"\bpass\s+\w+")) passes.Add(new EffectPass());
+                techniques[name] = new EffectTechnique(passes);
             }
         }
 

@@ -94,7 +94,7 @@ namespace Microsoft.Xna.Framework
         public float M31, M32, M33, M34;
         public float M41, M42, M43, M44;
 
-        public static Matrix Identity
+        private static Matrix Identity
         {
             get { return new Matrix { M11 = 1, M22 = 1, M33 = 1, M44 = 1 }; }
         }
