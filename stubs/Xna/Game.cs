@@ -67,13 +67,13 @@ namespace Microsoft.Xna.Framework
         /// </summary>
         public void Run()
         {
+            loop = new ApplicationContext();
             graphicsDeviceManager.CreateDevice();
             window.Show();
             //a game that hides its window while it is being shown: Mono maps the window after VisibleChanged, so hide it again
             if (!window.Visible) { window.Visible = true; window.Visible = false; }
             Initialize();
 
-            loop = new ApplicationContext();
             Stopwatch clock = Stopwatch.StartNew();
             TimeSpan last = TimeSpan.Zero;
             using (Timer timer = new Timer { Interval = TICK_INTERVAL })
@@ -101,7 +101,7 @@ namespace Microsoft.Xna.Framework
                     }
                 };
                 timer.Start();
-                Application.Run(loop);
+                if (loop != null) Application.Run(loop); //unless Exit() came while initializing
             }
             UnloadContent();
             if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();

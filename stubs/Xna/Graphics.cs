@@ -95,16 +95,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public FillMode FillMode { get; set; }
     }
 
-    public class VertexBuffer
+    /// <summary>
+    /// A buffer keeps a copy of the data handed to it.
+    /// </summary>
+    public abstract class GraphicsResource
     {
         private Array data;
-
-        public VertexBuffer(GraphicsDevice graphicsDevice, VertexDeclaration vertexDeclaration, int vertexCount, BufferUsage usage)
-        {
-            VertexCount = vertexCount;
-        }
-
-        public int VertexCount { get; private set; }
 
         public void SetData<T>(T[] data) where T : struct
         {
@@ -117,26 +113,24 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class IndexBuffer
+    public class VertexBuffer : GraphicsResource
     {
-        private Array data;
+        public VertexBuffer(GraphicsDevice graphicsDevice, VertexDeclaration vertexDeclaration, int vertexCount, BufferUsage usage)
+        {
+            VertexCount = vertexCount;
+        }
 
+        public int VertexCount { get; private set; }
+    }
+
+    public class IndexBuffer : GraphicsResource
+    {
         public IndexBuffer(GraphicsDevice graphicsDevice, Type indexType, int indexCount, BufferUsage usage)
         {
             IndexCount = indexCount;
         }
 
         public int IndexCount { get; private set; }
-
-        public void SetData<T>(T[] data) where T : struct
-        {
-            this.data = (T[])data.Clone();
-        }
-
-        public void GetData<T>(T[] data) where T : struct
-        {
-            Array.Copy(this.data, data, Math.Min(this.data.Length, data.Length));
-        }
     }
 
     /// <summary>

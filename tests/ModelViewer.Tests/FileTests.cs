@@ -11,10 +11,10 @@ namespace ModelViewer.Tests
         // 3 x 2 heights, 2 mm by 3 mm apart
         static readonly float[,] Heights = { { 1, 4 }, { 2, 5 }, { 3, 6 } };
 
-        // a 10 mm square of two triangles, with all four layers
-        static readonly Vector3[] Quad = { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(0, 10, 0), new Vector3(10, 10, 5) };
-        static readonly int[] QuadIndices = { 0, 1, 2, 1, 3, 2 };
+        static readonly Vector3[] Quad = Models.Quad;
+        static readonly int[] QuadIndices = Models.QuadIndices;
 
+        // all four layers
         static string QuadFile()
         {
             return Models.Version1_0(Quad, QuadIndices,
@@ -130,15 +130,15 @@ namespace ModelViewer.Tests
         }
 
         [Theory]
-        [InlineData("<?xml version=\"1.0\"?>\n<model version=\"2.0\"></model>\n", "Error: File in unsupported format.")]
-        [InlineData(null, "Error: Model indices do not match the vertex data.")]
-        [InlineData("", "Error: Model layer data do not match the vertex data.")]
-        public void AFileThatCannotBeShownIsReportedAndTheProgramGoesOn(string contents, string status)
+        [InlineData("another version", "Error: File in unsupported format.")]
+        [InlineData("indices beyond the vertices", "Error: Model indices do not match the vertex data.")]
+        [InlineData("a layer shorter than the vertices", "Error: Model layer data do not match the vertex data.")]
+        public void AFileThatCannotBeShownIsReportedAndTheProgramGoesOn(string fault, string status)
         {
-            string path;
-            if (contents == null) path = Models.Version1_0(Quad, new[] { 0, 1, 4 });
-            else if (contents == "") path = Models.Version1_0(Quad, QuadIndices, Models.Layer("reflectivity", new ushort[] { 1, 2 }));
-            else File.WriteAllText(path = Models.TempFile(".xml"), contents);
+            string path = Models.TempFile(".xml");
+            if (fault == "another version") File.WriteAllText(path, "<?xml version=\"1.0\"?>\n<model version=\"2.0\"></model>\n");
+            if (fault == "indices beyond the vertices") path = Models.Version1_0(Quad, new[] { 0, 1, 4 });
+            if (fault == "a layer shorter than the vertices") path = Models.Version1_0(Quad, QuadIndices, Models.Layer("reflectivity", new ushort[] { 1, 2 }));
             string good = QuadFile();
             Session.Run((form, viewer) =>
             {

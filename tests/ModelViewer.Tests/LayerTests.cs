@@ -11,8 +11,8 @@ namespace ModelViewer.Tests
 {
     public class LayerTests
     {
-        static readonly Vector3[] Quad = { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(0, 10, 0), new Vector3(10, 10, 5) };
-        static readonly int[] QuadIndices = { 0, 1, 2, 1, 3, 2 };
+        static readonly Vector3[] Quad = Models.Quad;
+        static readonly int[] QuadIndices = Models.QuadIndices;
         static readonly Color NoValue = new Color(255, 250, 240); //FloralWhite
 
         static string QuadFile()

@@ -17,6 +17,10 @@ namespace ModelViewer.Tests
     /// </summary>
     static class Models
     {
+        // a 10 mm square of two triangles
+        public static readonly Vector3[] Quad = { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(0, 10, 0), new Vector3(10, 10, 5) };
+        public static readonly int[] QuadIndices = { 0, 1, 2, 1, 3, 2 };
+
         public static string TempFile(string extension)
         {
             return Path.Combine(Path.GetTempPath(), "modelviewer-" + Guid.NewGuid().ToString("N") + extension);
