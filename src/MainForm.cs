@@ -155,6 +155,12 @@ namespace ModelViewer
             trackPaletteMin.Value = trackPaletteMin.Maximum / 3;
             trackPaletteMax.Value = trackPaletteMax.Maximum * 2 / 3;
             comboPalette.SelectedIndex = (int)Viewer.ReflectionPalette;
+            //the radio of the shown layer is checked, also where a key switched it
+            if (Viewer.ActualLayer == ModelViewer.ModelLayers.SURFACE) radioSurface.Checked = true;
+            if (Viewer.ActualLayer == ModelViewer.ModelLayers.REFLECTIVITY) radioReflectivity.Checked = true;
+            if (Viewer.ActualLayer == ModelViewer.ModelLayers.REFL_WIDTH) radioReflWidth.Checked = true;
+            if (Viewer.ActualLayer == ModelViewer.ModelLayers.COLOR) radioColor.Checked = true;
+            if (Viewer.ActualLayer == ModelViewer.ModelLayers.TEMPERATURE) radioTemperature.Checked = true;
             viewer_OnLayerRecolored(sender, e);
         }
 

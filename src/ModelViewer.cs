@@ -322,6 +322,12 @@ namespace ModelViewer
             parentForm.fileInfo.Visible = false;
             FileVersion = "0.0";
             AvailableLayers = ModelLayers.NONE;
+            modelMetadata = new XElement("block", new XAttribute("type", "metadata"));
+            modelTrajectory = new XElement("block", new XAttribute("type", "trajectory"));
+            modelReflectivity = new ushort[0];
+            modelReflWidth = new ushort[0];
+            modelColor = new Color[0];
+            modelTemperature = new float[0];
 
             if (saveToLastFileList)
             {
@@ -1784,10 +1790,10 @@ namespace ModelViewer
             List<int> res;
             if (Math.Abs(pointStart - pointEnd) < edgeShape.Count - Math.Abs(pointStart - pointEnd))
             {
-                if (pointStart < pointEnd) res = edgeShape.GetRange(pointStart, pointEnd - pointStart); //to ve správném pořadí
+                if (pointStart < pointEnd) res = edgeShape.GetRange(pointStart, pointEnd - pointStart + 1); //to ve správném pořadí
                 else
                 {
-                    res = edgeShape.GetRange(pointEnd, pointStart - pointEnd);
+                    res = edgeShape.GetRange(pointEnd, pointStart - pointEnd + 1);
                     res.Reverse();
                 }
             }
@@ -1796,12 +1802,12 @@ namespace ModelViewer
                 if (pointStart > pointEnd)
                 {
                     res = edgeShape.GetRange(pointStart, edgeShape.Count - pointStart);
-                    res.AddRange(edgeShape.GetRange(0, pointEnd));
+                    res.AddRange(edgeShape.GetRange(0, pointEnd + 1));
                 }
                 else
                 {
                     res = edgeShape.GetRange(pointEnd, edgeShape.Count - pointEnd);
-                    res.AddRange(edgeShape.GetRange(0, pointStart));
+                    res.AddRange(edgeShape.GetRange(0, pointStart + 1));
                     res.Reverse();
                 }
             }

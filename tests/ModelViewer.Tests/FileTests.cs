@@ -107,6 +107,22 @@ namespace ModelViewer.Tests
         }
 
         [Fact]
+        public void AFileOpenedAfterAnotherIsSavedWithoutTheOthersMetadata()
+        {
+            string saved = Models.TempFile(".xml");
+            Session.Run((form, viewer) =>
+            {
+                viewer.LoadModel(QuadFile());
+                viewer.LoadModel(Models.Version0_1(2, 3, Heights));
+                viewer.SaveModelAs(saved);
+                viewer.LoadModel(saved);
+
+                Assert.StartsWith("Model converted", Models.Row(form.fileInfo, "Model Title"));
+                Assert.Equal("undefined author", Models.Row(form.fileInfo, "Author"));
+            });
+        }
+
+        [Fact]
         public void ExportsWritePointsNormalsColorsAndFaces()
         {
             string xyz = Models.TempFile(".xyz"), pts = Models.TempFile(".pts"), ply = Models.TempFile(".ply");

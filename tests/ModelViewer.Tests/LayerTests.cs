@@ -53,7 +53,8 @@ namespace ModelViewer.Tests
                 viewer.LoadModel(QuadFile());
                 Models.Control<ComboBox>(form, "comboPalette").SelectedIndex = 0; //Grayscale
 
-                form.radioReflectivity.Checked = true;
+                viewer.SwitchLayer(ModelViewer.ModelLayers.REFLECTIVITY); //as NumPad2 does
+                Assert.True(form.radioReflectivity.Checked);
                 //100..500 over black..white
                 Assert.Equal(new[] { new Color(0, 0, 0), new Color(31, 31, 31), new Color(127, 127, 127), new Color(255, 255, 255) }, DeviceColors(viewer));
                 Assert.Equal("Layer values: 100.00 to 500.00", Models.Control<Label>(form, "lblLayerRange").Text);

@@ -107,15 +107,17 @@ namespace ModelViewer.Tests
 
                 Models.Control<Button>(form, "btnMerge").PerformClick();
 
-                Assert.Equal(16 + 2, Models.DeviceTriangles(viewer));
-                int[] indices = new int[18 * 3];
+                Assert.Equal(16 + 4, Models.DeviceTriangles(viewer));
+                int[] indices = new int[20 * 3];
                 viewer.GraphicsDevice.Indices.GetData(indices);
-                Assert.All(new[] { indices.Skip(48).Take(3), indices.Skip(51) }, t => Assert.True(t.Any(i => i < 9) && t.Any(i => i >= 9)));
+                //both clicked ends belong to the bridge: each of its triangles joins both patches between two neighbouring rows
+                Assert.All(Enumerable.Range(16, 4).Select(t => indices.Skip(3 * t).Take(3).ToArray()),
+                    t => Assert.True(t.Any(i => i < 9) && t.Any(i => i >= 9) && t.Max(i => patches[i].Z) - t.Min(i => patches[i].Z) == 10));
                 Assert.EndsWith("(modified)", form.Text);
 
                 viewer.SaveModel();
 
-                Assert.Equal("18", Models.Row(form.fileInfo, "Number of Triangles"));
+                Assert.Equal("20", Models.Row(form.fileInfo, "Number of Triangles"));
                 Assert.Contains("Merging surfaces", Models.Row(form.fileInfo, "List of Changes"));
                 Assert.DoesNotContain("(modified)", form.Text);
             });
