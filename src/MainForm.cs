@@ -7,6 +7,7 @@ namespace ModelViewer
     public partial class MainForm : Form
     {
         private ModelViewer viewer;
+        private bool radiosFollowLayer; //the radios follow a switched layer and do not switch it again
 
         public MainForm()
         {
@@ -124,7 +125,7 @@ namespace ModelViewer
 
         private void radioLayer_CheckedChanged(object sender, EventArgs e)
         {
-            if (!((RadioButton)sender).Checked) return;
+            if (!((RadioButton)sender).Checked || radiosFollowLayer) return;
             if (sender == radioSurface) Viewer.SwitchLayer(ModelViewer.ModelLayers.SURFACE);
             if (sender == radioReflectivity) Viewer.SwitchLayer(ModelViewer.ModelLayers.REFLECTIVITY);
             if (sender == radioReflWidth) Viewer.SwitchLayer(ModelViewer.ModelLayers.REFL_WIDTH);
@@ -156,11 +157,13 @@ namespace ModelViewer
             trackPaletteMax.Value = trackPaletteMax.Maximum * 2 / 3;
             comboPalette.SelectedIndex = (int)Viewer.ReflectionPalette;
             //the radio of the shown layer is checked, also where a key switched it
+            radiosFollowLayer = true;
             if (Viewer.ActualLayer == ModelViewer.ModelLayers.SURFACE) radioSurface.Checked = true;
             if (Viewer.ActualLayer == ModelViewer.ModelLayers.REFLECTIVITY) radioReflectivity.Checked = true;
             if (Viewer.ActualLayer == ModelViewer.ModelLayers.REFL_WIDTH) radioReflWidth.Checked = true;
             if (Viewer.ActualLayer == ModelViewer.ModelLayers.COLOR) radioColor.Checked = true;
             if (Viewer.ActualLayer == ModelViewer.ModelLayers.TEMPERATURE) radioTemperature.Checked = true;
+            radiosFollowLayer = false;
             viewer_OnLayerRecolored(sender, e);
         }
 

@@ -53,8 +53,11 @@ namespace ModelViewer.Tests
                 viewer.LoadModel(QuadFile());
                 Models.Control<ComboBox>(form, "comboPalette").SelectedIndex = 0; //Grayscale
 
+                int switches = 0;
+                viewer.OnLayerSwitched += (s, e) => switches++;
                 viewer.SwitchLayer(ModelViewer.ModelLayers.REFLECTIVITY); //as NumPad2 does
                 Assert.True(form.radioReflectivity.Checked);
+                Assert.Equal(1, switches); //the radio follows without switching the layer again
                 //100..500 over black..white
                 Assert.Equal(new[] { new Color(0, 0, 0), new Color(31, 31, 31), new Color(127, 127, 127), new Color(255, 255, 255) }, DeviceColors(viewer));
                 Assert.Equal("Layer values: 100.00 to 500.00", Models.Control<Label>(form, "lblLayerRange").Text);
