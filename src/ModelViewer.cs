@@ -375,59 +375,60 @@ namespace ModelViewer
 
             parentForm.radioSurface.Checked = true;
 
-            XmlReader reader = XmlReader.Create(fileName);
-            while (reader.Read())
+            using (XmlReader reader = XmlReader.Create(fileName))
             {
-                if (reader.Name.Equals("block") && reader.NodeType == XmlNodeType.Element)
+                while (reader.Read())
                 {
-                    if (reader.GetAttribute("type") == "metadata")
+                    if (reader.Name.Equals("block") && reader.NodeType == XmlNodeType.Element)
                     {
-                        modelMetadata = XNode.ReadFrom(reader) as XElement;
-                        ParseMetadata(modelMetadata);
-                    }
-                    if (reader.GetAttribute("type") == "vertices")
-                    {
-                        byte[] bytes = ReadBase64Block(reader);
-                        LoadVertices(bytes);
-                    }
-                    if (reader.GetAttribute("type") == "indices")
-                    {
-                        byte[] bytes = ReadBase64Block(reader);
-                        LoadIndices(bytes);
-                    }
-                    if (reader.GetAttribute("type") == "trajectory")
-                    {
-                        modelTrajectory = XNode.ReadFrom(reader) as XElement;
-                    }
+                        if (reader.GetAttribute("type") == "metadata")
+                        {
+                            modelMetadata = XNode.ReadFrom(reader) as XElement;
+                            ParseMetadata(modelMetadata);
+                        }
+                        if (reader.GetAttribute("type") == "vertices")
+                        {
+                            byte[] bytes = ReadBase64Block(reader);
+                            LoadVertices(bytes);
+                        }
+                        if (reader.GetAttribute("type") == "indices")
+                        {
+                            byte[] bytes = ReadBase64Block(reader);
+                            LoadIndices(bytes);
+                        }
+                        if (reader.GetAttribute("type") == "trajectory")
+                        {
+                            modelTrajectory = XNode.ReadFrom(reader) as XElement;
+                        }
 
-                    if (reader.GetAttribute("type") == "reflectivity")
-                    {
-                        byte[] bytes = ReadBase64Block(reader);
-                        modelReflectivity = new ushort[bytes.Length / 2];
-                        Buffer.BlockCopy(bytes, 0, modelReflectivity, 0, modelReflectivity.Length * 2);
-                    }
-                    if (reader.GetAttribute("type") == "refl_width")
-                    {
-                        byte[] bytes = ReadBase64Block(reader);
-                        modelReflWidth = new ushort[bytes.Length / 2];
-                        Buffer.BlockCopy(bytes, 0, modelReflWidth, 0, modelReflWidth.Length * 2);
-                    }
-                    if (reader.GetAttribute("type") == "color")
-                    {
-                        byte[] bytes = ReadBase64Block(reader);
-                        modelColor = new Color[bytes.Length / 4];
-                        for (int i = 0; i + 3 < bytes.Length; i += 4)
-                            modelColor[i / 4] = new Color(bytes[i], bytes[i + 1], bytes[i + 2], bytes[i + 3]);
-                    }
-                    if (reader.GetAttribute("type") == "temperature")
-                    {
-                        byte[] bytes = ReadBase64Block(reader);
-                        modelTemperature = new float[bytes.Length / 4]; //datový formát float v MS .NET použit je
-                        Buffer.BlockCopy(bytes, 0, modelTemperature, 0, modelTemperature.Length * 4);
+                        if (reader.GetAttribute("type") == "reflectivity")
+                        {
+                            byte[] bytes = ReadBase64Block(reader);
+                            modelReflectivity = new ushort[bytes.Length / 2];
+                            Buffer.BlockCopy(bytes, 0, modelReflectivity, 0, modelReflectivity.Length * 2);
+                        }
+                        if (reader.GetAttribute("type") == "refl_width")
+                        {
+                            byte[] bytes = ReadBase64Block(reader);
+                            modelReflWidth = new ushort[bytes.Length / 2];
+                            Buffer.BlockCopy(bytes, 0, modelReflWidth, 0, modelReflWidth.Length * 2);
+                        }
+                        if (reader.GetAttribute("type") == "color")
+                        {
+                            byte[] bytes = ReadBase64Block(reader);
+                            modelColor = new Color[bytes.Length / 4];
+                            for (int i = 0; i + 3 < bytes.Length; i += 4)
+                                modelColor[i / 4] = new Color(bytes[i], bytes[i + 1], bytes[i + 2], bytes[i + 3]);
+                        }
+                        if (reader.GetAttribute("type") == "temperature")
+                        {
+                            byte[] bytes = ReadBase64Block(reader);
+                            modelTemperature = new float[bytes.Length / 4]; //datový formát float v MS .NET použit je
+                            Buffer.BlockCopy(bytes, 0, modelTemperature, 0, modelTemperature.Length * 4);
+                        }
                     }
                 }
             }
-            reader.Close();
 
             if (indices.Length % 3 != 0 || indices.Any(idx => idx < 0 || idx >= vertices.Length))
                 throw new InvalidDataException("Model indices do not match the vertex data.");
@@ -534,27 +535,26 @@ namespace ModelViewer
 
         private void LoadHeightData(string filename, float scalingOfData)
         {
-            TextReader file = new StreamReader(filename);
-
-            //Default
-            Xres = float.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
-            Yres = float.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
-            int width = int.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
-            int height = int.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
-            modelHeight = height;
-            modelWidth = width;
-
-            //Reading height data
-            heightData = new float[modelWidth, modelHeight];
-            for (int y = 0; y < height; y++)
+            using (TextReader file = new StreamReader(filename))
             {
-                for (int x = 0; x < width; x++)
+                //Default
+                Xres = float.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
+                Yres = float.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
+                int width = int.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
+                int height = int.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
+                modelHeight = height;
+                modelWidth = width;
+
+                //Reading height data
+                heightData = new float[modelWidth, modelHeight];
+                for (int y = 0; y < height; y++)
                 {
-                    heightData[x, y] = float.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
+                    for (int x = 0; x < width; x++)
+                    {
+                        heightData[x, y] = float.Parse(file.ReadLine(), CultureInfo.InvariantCulture.NumberFormat);
+                    }
                 }
             }
-
-            file.Close();
         }
 
         private void LoadBackground(string filename)
@@ -918,6 +918,8 @@ namespace ModelViewer
 
             lock (lockGraphicBuffers)
             {
+                if (vertexBuffer != null) vertexBuffer.Dispose();
+                if (indexBuffer != null) indexBuffer.Dispose();
                 vertexBuffer = new VertexBuffer(dev, VertexPositionColorNormal.VertexDeclaration, vertices.Length, BufferUsage.WriteOnly);
                 vertexBuffer.SetData(vertices);
                 indexBuffer = new IndexBuffer(dev, typeof(int), indices.Length, BufferUsage.WriteOnly);
@@ -926,7 +928,6 @@ namespace ModelViewer
                 dev.Indices = indexBuffer;
                 dev.SetVertexBuffer(vertexBuffer);
             }
-            GC.Collect();
         }
         
 
@@ -987,6 +988,16 @@ namespace ModelViewer
             Buffer.BlockCopy(indices, 0, bytes, 0, bytes.Length);
             xml.WriteAttributeString("length", bytes.Length.ToString());
             xml.WriteBase64(bytes, 0, bytes.Length);
+        }
+        private void WriteLayerToFile(XmlWriter xml, string type, Array layer)
+        {
+            if (layer.Length == 0) return; //the model has no such layer
+            byte[] bytes = new byte[Buffer.ByteLength(layer)];
+            Buffer.BlockCopy(layer, 0, bytes, 0, bytes.Length);
+            xml.WriteStartElement("block"); xml.WriteAttributeString("type", type);
+            xml.WriteAttributeString("length", bytes.Length.ToString());
+            xml.WriteBase64(bytes, 0, bytes.Length);
+            xml.WriteEndElement();
         }
 
         /// <summary>
@@ -1158,7 +1169,7 @@ namespace ModelViewer
 
             while (openSet.Count > 0)
             {
-                int current = hScore.Where(x => openSet.Contains(x.Key)).OrderBy(x => x.Value).First().Key; //vertex in openSet having the lowest h score value
+                int current = fScore.Where(x => openSet.Contains(x.Key)).OrderBy(x => x.Value).First().Key; //vertex in openSet having the lowest f score value
 
                 if (current == end)
                 {
@@ -1721,6 +1732,7 @@ namespace ModelViewer
             {
                 indices[oldLength + i] = mergingSurfaces[i];
             }
+            neighbourPointTable.Clear(); triangleAreas.Clear(); triangleVolumes.Clear(); entireModelArea = 0; //measuring tables are computed again with the new triangles
             UpdateModelData();
             ModelModifications += DateTime.Now.ToString("dd. MM. yyy HH:mm") + " - Merging surfaces" + Environment.NewLine;
             Merge_DeleteAll();
@@ -1857,6 +1869,7 @@ namespace ModelViewer
                             }
                         }
                     }
+                    if (endEdgeInd == -1) continue; //no other outline to merge with
                     closestEP = GetNearestPoint(pend, surfaceEdges[endEdgeInd]);
                     List<int> mergeStart = ExtractPartOfEdge(startP, endP, surfaceEdges[startEdgeInd]);
                     List<int> mergeEnd = ExtractPartOfEdge(closestP, closestEP, surfaceEdges[endEdgeInd]);
@@ -2234,6 +2247,10 @@ namespace ModelViewer
             stream1.WriteStartElement("block"); stream1.WriteAttributeString("type", "indices");
             WriteIndicesToFile(stream1);
             stream1.WriteEndElement();
+            WriteLayerToFile(stream1, "reflectivity", modelReflectivity);
+            WriteLayerToFile(stream1, "refl_width", modelReflWidth);
+            WriteLayerToFile(stream1, "color", modelColor.SelectMany(c => new[] { c.R, c.G, c.B, c.A }).ToArray());
+            WriteLayerToFile(stream1, "temperature", modelTemperature);
 
             modelTrajectory.WriteTo(stream1);
 

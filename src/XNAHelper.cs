@@ -56,8 +56,9 @@ namespace XNAHelper
         // On/off valve for triangles intersection checking
         private bool treeValid = false;
 
-        // Profiles lengths
+        // Profiles lengths and numbers of triangles joining each profile to the previous one
         private List<int> profileLengths = new List<int>();
+        private List<int> profileTriangles = new List<int>();
 
         // Vertex and index buffers for the model
         private List<VertexPositionColorNormal> vertices = new List<VertexPositionColorNormal>();
@@ -298,6 +299,7 @@ namespace XNAHelper
         private void UpdateTree()
         {
             treeValid = true;
+            Octree = null;
             if (triangles.Count <= 0) return;
 
             int xMin = 0;
@@ -365,12 +367,13 @@ namespace XNAHelper
         {
             float? result = node.BoundingBox.Intersects(ray);
             if (!result.HasValue) return null;
+            float? nearest = null;
             if (node.Triangles != null)
             {
                 foreach (OctreeTriangle t in node.Triangles)
                 {
                     result = XnaHelper.RayTriangleIntersection(ref ray, vertices[indices[t.TriangleNumber * 3 + 0]].Position, vertices[indices[t.TriangleNumber * 3 + 1]].Position, vertices[indices[t.TriangleNumber * 3 + 2]].Position);
-                    if (result.HasValue) return result;
+                    if (result.HasValue && (!nearest.HasValue || result < nearest)) nearest = result;
                 }
             }
             if (node.Children != null)
@@ -378,10 +381,10 @@ namespace XNAHelper
                 foreach (OctreeNode n in node.Children)
                 {
                     result = CheckNodeForIntersection(ray, n);
-                    if (result.HasValue) return result;
+                    if (result.HasValue && (!nearest.HasValue || result < nearest)) nearest = result;
                 }
             }
-            return null;
+            return nearest;
         }
         #endregion
 
@@ -444,7 +447,7 @@ namespace XNAHelper
         #region Other Public Methods
         public float? Intersects(Ray ray)
         {
-            return CheckNodeForIntersection(ray, Octree);
+            return Octree != null ? CheckNodeForIntersection(ray, Octree) : null;
         }
 
         public void UpdateVertexColor(int index, Color color)
@@ -516,7 +519,7 @@ namespace XNAHelper
                     vertexColors.Add(new List<Color> { color });
                 else
                     vertexColors.Add(new List<Color>());                
-                if (TrackHistory == HistoryTracking.AVERAGE)
+                if (TrackHistory != HistoryTracking.NONE)
                     vertexColorCounts.Add(1);
                 else
                     vertexColorCounts.Add(0);
@@ -544,6 +547,7 @@ namespace XNAHelper
             treeValid = false;
 
             profileLengths.Add(profile.Count);
+            profileTriangles.Add(addedTriangles);
         }
 
         public void RemoveLastScannedProfileLine()
@@ -558,9 +562,10 @@ namespace XNAHelper
             vertexScalars.RemoveRange(firstRemoved, lastProfileLength);
             vertexScalarCounts.RemoveRange(firstRemoved, lastProfileLength);
 
-            RemoveLastTriangles((lastProfileLength - 1) * 2);
+            RemoveLastTriangles(profileTriangles.Last());
 
             profileLengths.RemoveAt(profileLengths.Count - 1);
+            profileTriangles.RemoveAt(profileTriangles.Count - 1);
         }
 
         public void Clear()
@@ -575,6 +580,8 @@ namespace XNAHelper
             cubes.Clear();
             triangles.Clear();
             profileLengths.Clear();
+            profileTriangles.Clear();
+            treeValid = false;
         }
 
         public void ResetColors()

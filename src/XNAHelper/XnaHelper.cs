@@ -230,19 +230,20 @@ namespace XNAHelper
 
         public static float? RayVerticesIndicesIntersection(ref Ray ray, ref List<VertexPositionColorNormal> vertices, ref List<int> indices)
         {
+            float? nearest = null;
             for (int i = 0; i < indices.Count; i+= 3)
             {
                 Vector3 v1 = vertices[indices[i]].Position;
                 Vector3 v2 = vertices[indices[i + 1]].Position;
                 Vector3 v3 = vertices[indices[i + 2]].Position;
                 float? dist =  RayTriangleIntersection(ref ray, v1, v2, v3);
-                if (dist != null)
+                if (dist != null && (nearest == null || dist < nearest))
                 {
-                    return dist;
+                    nearest = dist;
                 }
             }
 
-            return null;
+            return nearest;
         }
 
         #region Цвета

@@ -96,9 +96,9 @@ namespace Microsoft.Xna.Framework.Graphics
     }
 
     /// <summary>
-    /// A buffer keeps a copy of the data handed to it.
+    /// A buffer keeps a copy of the data handed to it until it is disposed.
     /// </summary>
-    public abstract class GraphicsResource
+    public abstract class GraphicsResource : IDisposable
     {
         private Array data;
 
@@ -110,6 +110,11 @@ namespace Microsoft.Xna.Framework.Graphics
         public void GetData<T>(T[] data) where T : struct
         {
             Array.Copy(this.data, data, Math.Min(this.data.Length, data.Length));
+        }
+
+        public void Dispose()
+        {
+            data = null;
         }
     }
 

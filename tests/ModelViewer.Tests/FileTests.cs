@@ -107,6 +107,25 @@ namespace ModelViewer.Tests
         }
 
         [Fact]
+        public void AVersion1_0ModelIsSavedWithItsLayers()
+        {
+            string saved = Models.TempFile(".xml");
+            Session.Run((form, viewer) =>
+            {
+                viewer.LoadModel(QuadFile());
+                viewer.SaveModelAs(saved); //and shows the saved file
+
+                Assert.Equal("Surface, Reflectivity, Reflection Width, Temperature, Color", Models.Row(form.fileInfo, "Available Layers"));
+                viewer.SwitchLayer(ModelViewer.ModelLayers.REFLECTIVITY);
+                Assert.Equal(new[] { 100f, 500f }, new[] { viewer.LayerValueMin, viewer.LayerValueMax });
+                viewer.SwitchLayer(ModelViewer.ModelLayers.TEMPERATURE);
+                Assert.Equal(new[] { 10f, 40f }, new[] { viewer.LayerValueMin, viewer.LayerValueMax });
+                viewer.SwitchLayer(ModelViewer.ModelLayers.COLOR);
+                Assert.Equal(new[] { new Color(255, 0, 0), new Color(0, 255, 0), new Color(0, 0, 255), new Color(9, 9, 9) }, Models.DeviceVertices(viewer).Select(v => v.Color));
+            });
+        }
+
+        [Fact]
         public void AFileOpenedAfterAnotherIsSavedWithoutTheOthersMetadata()
         {
             string saved = Models.TempFile(".xml");

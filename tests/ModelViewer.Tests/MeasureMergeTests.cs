@@ -57,6 +57,20 @@ namespace ModelViewer.Tests
         }
 
         [Fact]
+        public void TheSnappedBoundaryTakesTheShortestPathOverTheSurface()
+        {
+            Session.Run((form, viewer) =>
+            {
+                MeasureMode(form, viewer);
+                Models.Click(form, viewer, At(8, 3));
+                Models.Click(form, viewer, At(1, 2));
+
+                //along the flat row 3, then the diagonal down to (1, 2); not over both bumps of row 2 (80.79 mm)
+                Assert.Equal((60 + Math.Sqrt(200)).ToString("N2") + " mm", Models.Row(form.measInfo, "Boundary length (without closing segment)"));
+            });
+        }
+
+        [Fact]
         public void DeletingTheLastPointShortensTheShape()
         {
             Session.Run((form, viewer) =>
@@ -115,11 +129,35 @@ namespace ModelViewer.Tests
                     t => Assert.True(t.Any(i => i < 9) && t.Any(i => i >= 9) && t.Max(i => patches[i].Z) - t.Min(i => patches[i].Z) == 10));
                 Assert.EndsWith("(modified)", form.Text);
 
+                //a shape measured around the bridge takes its new triangles
+                Models.Control<TabControl>(form, "tabModes").SelectedIndex = 1;
+                foreach (int corner in new[] { 2, 9, 15, 8 }) Models.Click(form, viewer, patches[corner]);
+                Models.Click(form, viewer, patches[5], false);
+                Assert.Equal("400.00 mm2", Models.Row(form.measInfo, "Snapped shape area"));
+
                 viewer.SaveModel();
 
                 Assert.Equal("20", Models.Row(form.fileInfo, "Number of Triangles"));
                 Assert.Contains("Merging surfaces", Models.Row(form.fileInfo, "List of Changes"));
                 Assert.DoesNotContain("(modified)", form.Text);
+            });
+        }
+
+        [Fact]
+        public void PointsClickedOnTheOnlyOutlineBridgeNothing()
+        {
+            Vector3[] patch = Models.Grid(3, 3);
+            string path = Models.Version1_0(patch, Models.GridIndices(3, 3));
+            Session.Run((form, viewer) =>
+            {
+                viewer.LoadModel(path);
+                Models.Control<TabControl>(form, "tabModes").SelectedIndex = 2;
+                Models.Frames();
+                foreach (int edgePoint in new[] { 2, 8 }) Models.Click(form, viewer, patch[edgePoint]);
+
+                Models.Control<Button>(form, "btnMerge").PerformClick();
+
+                Assert.Equal(8, Models.DeviceTriangles(viewer));
             });
         }
     }

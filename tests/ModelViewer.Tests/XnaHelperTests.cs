@@ -37,6 +37,19 @@ namespace ModelViewer.Tests
             Assert.Equal(8, mesh.Vertices.Count);
             Assert.Equal(2 * 3 * 3, mesh.Indices.Count);
             Assert.All(mesh.Indices, i => Assert.True(i < 8));
+
+            // a line after a shorter one is joined by one triangle less, and the only line by none
+            OctreeMesh uneven = new OctreeMesh();
+            int[] lengths = { 4, 3, 4 };
+            for (int line = 0; line < lengths.Length; line++)
+                uneven.InsertScannedProfileLine(Enumerable.Range(0, lengths[line]).Select(x => new Vector3(x, line, 0)).ToList(), Color.FloralWhite);
+            Assert.Equal((4 + 5) * 3, uneven.Indices.Count);
+            uneven.RemoveLastScannedProfileLine();
+            Assert.Equal(4 * 3, uneven.Indices.Count);
+            uneven.RemoveLastScannedProfileLine();
+            uneven.RemoveLastScannedProfileLine();
+            Assert.Empty(uneven.Vertices);
+            Assert.Empty(uneven.Indices);
         }
 
         [Fact]
@@ -49,12 +62,22 @@ namespace ModelViewer.Tests
 
             mesh.RemoveLastScannedProfileLine();
             Assert.Null(mesh.Intersects(new Ray(new Vector3(1.5f, 1.5f, 10), new Vector3(0, 0, -1))));
+            mesh.Clear();
+            Assert.Null(mesh.Intersects(new Ray(new Vector3(1.5f, 0.5f, 10), new Vector3(0, 0, -1))));
+            Assert.Null(new OctreeMesh().Intersects(new Ray(new Vector3(1.5f, 0.5f, 10), new Vector3(0, 0, -1))));
+
+            // lines folded back over themselves: a ray through the fold and the base meets the nearer, from either side
+            OctreeMesh folded = new OctreeMesh();
+            for (int line = 0; line < 2; line++)
+                folded.InsertScannedProfileLine(new List<Vector3> { new Vector3(0, line, 0), new Vector3(2, line, 0), new Vector3(0, line, 2) }, Color.FloralWhite);
+            Assert.Equal(8.5f, folded.Intersects(new Ray(new Vector3(0.5f, 0.5f, 10), new Vector3(0, 0, -1))).Value, 4);
+            Assert.Equal(10f, folded.Intersects(new Ray(new Vector3(0.5f, 0.5f, -10), new Vector3(0, 0, 1))).Value, 4);
         }
 
         [Theory]
         [InlineData(OctreeMesh.HistoryTracking.NONE, 0, 0, 255, 30f, 0, 0)]
         [InlineData(OctreeMesh.HistoryTracking.AVERAGE, 170, 0, 85, 25f, 0, 0)] //the inserted colour counts too
-        [InlineData(OctreeMesh.HistoryTracking.FULL, 127, 0, 127, 25f, 3, 2)]
+        [InlineData(OctreeMesh.HistoryTracking.FULL, 170, 0, 85, 25f, 3, 2)]
         public void ColorsAndScalarsAreInterpolatedByTheirHistory(OctreeMesh.HistoryTracking tracking, int r, int g, int b, float scalar, int colors, int scalars)
         {
             OctreeMesh mesh = Mesh(2, tracking);
@@ -144,6 +167,9 @@ namespace ModelViewer.Tests
             List<int> indices = new List<int> { 0, 1, 2, 1, 3, 2 };
             Assert.Equal(5.5f, XnaHelper.RayVerticesIndicesIntersection(ref outside, ref vertices, ref indices)); //the second triangle
             Assert.Null(XnaHelper.RayVerticesIndicesIntersection(ref beside, ref vertices, ref indices));
+            List<VertexPositionColorNormal> layers = new[] { a, b, c, a, b, c }.Select((p, i) => Vertex(p.X, p.Y, i < 3 ? 0 : 2)).ToList();
+            List<int> fartherFirst = new List<int> { 0, 1, 2, 3, 4, 5 };
+            Assert.Equal(3f, XnaHelper.RayVerticesIndicesIntersection(ref inside, ref layers, ref fartherFirst)); //the nearer of the two
         }
 
         [Fact]
