@@ -112,23 +112,23 @@ namespace XNAHelper
                 get
                 {
                     List<Range3> parts = new List<Range3>();
-                    int kDim = MaxX - MinX + 1;
-                    int iDim = MaxY - MinY + 1;
-                    int jDim = MaxZ - MinZ + 1;
-                    int kPart = kDim / 2;
-                    int invKPart = kDim - kPart;
-                    int iPart = iDim / 2;
-                    int invIPart = iDim - iPart;
-                    int jPart = jDim / 2;
-                    int invJPart = jDim - jPart;
-                    if (kPart > 0 && iPart > 0 && jPart > 0) parts.Add(new Range3(MinX, MinX + kPart - 1, MinY, MinY + iPart - 1, MinZ, MinZ + jPart - 1));
-                    if (invKPart > 0 && iPart > 0 && jPart > 0) parts.Add(new Range3(MaxX - invKPart + 1, MaxX, MinY, MinY + iPart - 1, MinZ, MinZ + jPart - 1));
-                    if (kPart > 0 && invIPart > 0 && jPart > 0) parts.Add(new Range3(MinX, MinX + kPart - 1, MaxY - invIPart + 1, MaxY, MinZ, MinZ + jPart - 1));
-                    if (invKPart > 0 && invIPart > 0 && jPart > 0) parts.Add(new Range3(MaxX - invKPart + 1, MaxX, MaxY - invIPart + 1, MaxY, MinZ, MinZ + jPart - 1));
-                    if (kPart > 0 && iPart > 0 && invJPart > 0) parts.Add(new Range3(MinX, MinX + kPart - 1, MinY, MinY + iPart - 1, MaxZ - invJPart + 1, MaxZ));
-                    if (invKPart > 0 && iPart > 0 && invJPart > 0) parts.Add(new Range3(MaxX - invKPart + 1, MaxX, MinY, MinY + iPart - 1, MaxZ - invJPart + 1, MaxZ));
-                    if (kPart > 0 && invIPart > 0 && invJPart > 0) parts.Add(new Range3(MinX, MinX + kPart - 1, MaxY - invIPart + 1, MaxY, MaxZ - invJPart + 1, MaxZ));
-                    if (invKPart > 0 && invIPart > 0 && invJPart > 0) parts.Add(new Range3(MaxX - invKPart + 1, MaxX, MaxY - invIPart + 1, MaxY, MaxZ - invJPart + 1, MaxZ));
+                    int xDim = MaxX - MinX + 1;
+                    int yDim = MaxY - MinY + 1;
+                    int zDim = MaxZ - MinZ + 1;
+                    int xPart = xDim / 2;
+                    int invXPart = xDim - xPart;
+                    int yPart = yDim / 2;
+                    int invYPart = yDim - yPart;
+                    int zPart = zDim / 2;
+                    int invZPart = zDim - zPart;
+                    if (xPart > 0 && yPart > 0 && zPart > 0) parts.Add(new Range3(MinX, MinX + xPart - 1, MinY, MinY + yPart - 1, MinZ, MinZ + zPart - 1));
+                    if (invXPart > 0 && yPart > 0 && zPart > 0) parts.Add(new Range3(MaxX - invXPart + 1, MaxX, MinY, MinY + yPart - 1, MinZ, MinZ + zPart - 1));
+                    if (xPart > 0 && invYPart > 0 && zPart > 0) parts.Add(new Range3(MinX, MinX + xPart - 1, MaxY - invYPart + 1, MaxY, MinZ, MinZ + zPart - 1));
+                    if (invXPart > 0 && invYPart > 0 && zPart > 0) parts.Add(new Range3(MaxX - invXPart + 1, MaxX, MaxY - invYPart + 1, MaxY, MinZ, MinZ + zPart - 1));
+                    if (xPart > 0 && yPart > 0 && invZPart > 0) parts.Add(new Range3(MinX, MinX + xPart - 1, MinY, MinY + yPart - 1, MaxZ - invZPart + 1, MaxZ));
+                    if (invXPart > 0 && yPart > 0 && invZPart > 0) parts.Add(new Range3(MaxX - invXPart + 1, MaxX, MinY, MinY + yPart - 1, MaxZ - invZPart + 1, MaxZ));
+                    if (xPart > 0 && invYPart > 0 && invZPart > 0) parts.Add(new Range3(MinX, MinX + xPart - 1, MaxY - invYPart + 1, MaxY, MaxZ - invZPart + 1, MaxZ));
+                    if (invXPart > 0 && invYPart > 0 && invZPart > 0) parts.Add(new Range3(MaxX - invXPart + 1, MaxX, MaxY - invYPart + 1, MaxY, MaxZ - invZPart + 1, MaxZ));
                     return parts;
                 }
             }
@@ -505,7 +505,7 @@ namespace XNAHelper
         public void InsertScannedProfileLine(List<Vector3> profile, Color color)
         {
             int nVertices = vertices.Count;
-            int numOfPreviousProfiles = profileLengths.Count > 0 ? profileLengths.Last() : 0;
+            int previousProfileLength = profileLengths.Count > 0 ? profileLengths.Last() : 0;
             for (int j = 0; j < profile.Count; j++)
             {
                 VertexPositionColorNormal v = new VertexPositionColorNormal();
@@ -530,13 +530,13 @@ namespace XNAHelper
             int addedTriangles = 0;
             for (int j = 0; j < profile.Count - 1; j++)
             {
-                if (j < numOfPreviousProfiles)
+                if (j < previousProfileLength)
                 {
-                    InsertTriangleIndices(nVertices + j, nVertices + j + 1, nVertices - numOfPreviousProfiles + j);
+                    InsertTriangleIndices(nVertices + j, nVertices + j + 1, nVertices - previousProfileLength + j);
                     addedTriangles++;
-                    if (j + 1 < numOfPreviousProfiles)
+                    if (j + 1 < previousProfileLength)
                     {
-                        InsertTriangleIndices(nVertices + j + 1, nVertices - numOfPreviousProfiles + j + 1, nVertices - numOfPreviousProfiles + j);
+                        InsertTriangleIndices(nVertices + j + 1, nVertices - previousProfileLength + j + 1, nVertices - previousProfileLength + j);
                         addedTriangles++;
                     }
                 }

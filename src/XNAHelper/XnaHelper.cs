@@ -192,21 +192,21 @@ namespace XNAHelper
             Vector3 edge2; Vector3.Subtract(ref vertex3, ref vertex1, out edge2);
 
             // Begin calculating determinant - also used to calculate U parameter
-            Vector3 normal; Vector3.Cross(ref ray.Direction, ref edge2, out normal);
+            Vector3 pvec; Vector3.Cross(ref ray.Direction, ref edge2, out pvec);
 
             // if determinant is near zero, ray lies in plane of triangle
-            float startOffset; Vector3.Dot(ref edge1, ref normal, out startOffset);
-            if ((startOffset > -1e-45f) && (startOffset < float.Epsilon)) 
+            float determinant; Vector3.Dot(ref edge1, ref pvec, out determinant);
+            if ((determinant > -float.Epsilon) && (determinant < float.Epsilon)) 
                 return null;
 
-            float invStartOffset = 1f / startOffset;
+            float inverseDeterminant = 1f / determinant;
 
             // Calculate distance from V1 to ray origin
             Vector3 rayStartOffset; Vector3.Subtract(ref ray.Position, ref vertex1, out rayStartOffset);
 
             // Calculate U parameter and test bounds
-            float u; Vector3.Dot(ref rayStartOffset, ref normal, out u);
-            u *= invStartOffset;
+            float u; Vector3.Dot(ref rayStartOffset, ref pvec, out u);
+            u *= inverseDeterminant;
             if ((u < 0f) || (u > 1f))
                 return null;
 
@@ -215,13 +215,13 @@ namespace XNAHelper
 
             // Calculate V parameter and test bounds
             float v; Vector3.Dot(ref ray.Direction, ref qvec, out v);
-            v *= invStartOffset;
+            v *= inverseDeterminant;
             if ((v < 0f) || (u + v > 1f))
                 return null;
 
             // Ray intersects triangle, find intersection distance
             float distance; Vector3.Dot(ref edge2, ref qvec, out distance);
-            distance *= invStartOffset;
+            distance *= inverseDeterminant;
             if (distance < 0f)
                 return null;
 
