@@ -1173,8 +1173,7 @@ namespace ModelViewer
 
                 if (current == end)
                 {
-                    List<int> totalPath = ReconstructPath(cameFrom, current);
-                    return totalPath;
+                    return ReconstructPath(cameFrom, current);
                 }
                 openSet.Remove(current);
                 closedSet.Add(current);
@@ -2000,10 +1999,10 @@ namespace ModelViewer
         }
         protected override void Draw(GameTime gameTime)
         {
-            Vector3 cameraUpVector = new Vector3(0, -200, 0);
+            Vector3 cameraPosition = new Vector3(0, -200, 0);
             Vector3 modelPosition = new Vector3(-modelOffsetX, 0, -modelOffsetZ);
 
-            viewMatrix = Matrix.CreateLookAt(cameraUpVector, modelPosition, new Vector3(0, 0, 1));
+            viewMatrix = Matrix.CreateLookAt(cameraPosition, modelPosition, new Vector3(0, 0, 1));
             worldMatrix = Matrix.CreateTranslation(-zeroPoint);
             worldMatrix *= Matrix.CreateScale(modelScale);
             worldMatrix *= Matrix.CreateRotationZ(modelAngleZ);
@@ -2025,7 +2024,7 @@ namespace ModelViewer
                 GraphicsDevice.Clear(Color.Black);
 
 
-                Vector3 direction = new Vector3(); direction = modelPosition - cameraUpVector; direction.Normalize(); //from camera to modelPosition
+                Vector3 direction = modelPosition - cameraPosition; direction.Normalize(); //from camera to modelPosition
                 effect.Parameters["xLightDirection"].SetValue(direction);
                 effect.Parameters["xAmbient"].SetValue(AmbientLight);
                 effect.Parameters["xEnableLighting"].SetValue(true);
@@ -2204,7 +2203,7 @@ namespace ModelViewer
             graphics.IsFullScreen = false;
             graphics.ApplyChanges();
 
-            if (dev != null) projectionMatrix = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, (float)dev.Viewport.AspectRatio, 1, 10000);
+            if (dev != null) projectionMatrix = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, dev.Viewport.AspectRatio, 1, 10000);
         }
 
         public void SwitchLayer(ModelLayers layer)
